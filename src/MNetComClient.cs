@@ -57,6 +57,31 @@ namespace MNetCom
         static MNetComClient                                mThisPtr = null;
 
         /// <summary>
+        /// Creates the native client; the new client is the one that GetMNC returns.
+        /// </summary>
+        unsafe public MNetComClient()
+        {
+            pClient = NetComCLI.MNetComClient_CreateClient();
+            mThisPtr = this;
+        }
+
+        /// <summary>
+        /// This function opens a connection from MNetcomClient to NetComServer, closing
+        /// any connection that is already open.
+        /// </summary>
+        /// <param name="serverName">the server to connect to</param>
+        /// <returns> true if the connection is open; false otherwise</returns>
+        ///
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        unsafe public Boolean ConnectToServer(String serverName)
+        {
+            Boolean ret_bool;
+            ret_bool = NetComCLI.MNetComClient_ConnectToServer(pClient, serverName);
+            return ret_bool;
+        }
+
+        /// <summary>
         /// This function closes the connection MNetcomClient has with NetComServer, if
         /// it is open.  
         ///
@@ -121,6 +146,15 @@ namespace MNetCom
             {
                 DestroyClient();
             }
+        }
+
+        /// <summary>
+        /// Releases the native client, which closes its connection.
+        /// </summary>
+        unsafe private void DestroyClient()
+        {
+            NetComCLI.MNetComClient_DestroyClient(pClient);
+            pClient = null;
         }
 
         /// <summary>
