@@ -149,6 +149,36 @@ namespace MNetCom
         }
 
         /// <summary>
+        /// The native client calls this with the records it received; the live client hands them
+        /// to the delegate for their type, with that type's callback object as first argument.
+        /// </summary>
+        internal static void RecordsCallback(object records, Int32 numRecords, String objectName)
+        {
+            MNetComClient mnc = GetMNC();
+            switch (records)
+            {
+                case MSERec se:
+                    mnc.mSECallback?.Invoke(mnc.mSECallbackObject, se, numRecords, objectName);
+                    break;
+                case MSTRec st:
+                    mnc.mSTCallback?.Invoke(mnc.mSTCallbackObject, st, numRecords, objectName);
+                    break;
+                case MTTRec tt:
+                    mnc.mTTCallback?.Invoke(mnc.mTTCallbackObject, tt, numRecords, objectName);
+                    break;
+                case MCRRec cr:
+                    mnc.mCSCCallback?.Invoke(mnc.mCSCCallbackObject, cr, numRecords, objectName);
+                    break;
+                case MEventRec ev:
+                    mnc.mEVCallback?.Invoke(mnc.mEVCallbackObject, ev, numRecords, objectName);
+                    break;
+                case MVideoRec vt:
+                    mnc.mVTCallback?.Invoke(mnc.mVTCallbackObject, vt, numRecords, objectName);
+                    break;
+            }
+        }
+
+        /// <summary>
         /// Releases the native client, which closes its connection.
         /// </summary>
         unsafe private void DestroyClient()

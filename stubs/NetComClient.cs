@@ -1,9 +1,10 @@
 // Stand-in for the native NetCom client library behind NetComCLI, which can't be had here.
-// It keeps one TCP connection a client, to a server named host:port; it is not NetCom's own
-// protocol.
+// It keeps one TCP connection a client, to a server named host:port, and reads records from it in
+// the README's line format, not in NetCom's own protocol.
 using System;
 using System.IO;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 
@@ -55,7 +56,8 @@ namespace MNetCom
                 return false;
             }
             client->connection = GCHandle.ToIntPtr(GCHandle.Alloc(tcp));
-            new Thread(() => ReadRecords(tcp)) { IsBackground = true }.Start();
+            StreamReader reader = new StreamReader(tcp.GetStream());
+            new Thread(() => ReadRecords(tcp, reader)) { IsBackground = true }.Start();
             return true;
         }
 
@@ -77,24 +79,68 @@ namespace MNetCom
                 && ((TcpClient)GCHandle.FromIntPtr(client->connection).Target).Connected;
         }
 
+        static readonly String[] recordTypes = { "MSERec", "MSTRec", "MTTRec", "MCRRec", "MEventRec", "MVideoRec" };
+
         /// <summary>
-        /// Reads the connection until the server closes it or the client disconnects, then closes
-        /// it, so that AreWeConnected turns false.
+        /// Reads the connection a record a line, handing each to MNetComClient.RecordsCallback,
+        /// until the server closes it or the client disconnects; then closes it, so that
+        /// AreWeConnected turns false.
         /// </summary>
-        static void ReadRecords(TcpClient tcp)
+        static void ReadRecords(TcpClient tcp, StreamReader reader)
         {
             try
             {
-                StreamReader reader = new StreamReader(tcp.GetStream());
-                while (reader.ReadLine() != null)
+                String line;
+                while ((line = reader.ReadLine()) != null)
                 {
+                    String[] fields = line.Split('\t');
+                    if (fields.Length > 1 && Array.IndexOf(recordTypes, fields[0]) >= 0)
+                    {
+                        MNetComClient.RecordsCallback(ReadRecord(fields), 1, fields[1]);
+                    }
                 }
             }
-            catch (IOException)
+            catch (Exception e) when (e is IOException || e is InvalidOperationException)
             {
                 // The client disconnected while reading.
             }
             tcp.Close();
+        }
+
+        /// <summary>
+        /// Makes the record that fields name: its class, its object name, then field=value pairs;
+        /// an array takes a comma list that fills it from its start, row by row.
+        /// </summary>
+        static Object ReadRecord(String[] fields)
+        {
+            Object record = Activator.CreateInstance(Type.GetType("MNetCom." + fields[0]));
+            for (Int32 i = 2; i < fields.Length; i++)
+            {
+                Int32 equals = fields[i].IndexOf('=');
+                FieldInfo field = record.GetType().GetField(fields[i].Substring(0, equals));
+                String value = fields[i].Substring(equals + 1);
+                if (!field.FieldType.IsArray)
+                {
+                    field.SetValue(record, Convert.ChangeType(value, field.FieldType));
+                    continue;
+                }
+                Array array = (Array)field.GetValue(record);
+                Int32 columns = array.Length / array.GetLength(0);
+                String[] items = value.Split(',');
+                for (Int32 n = 0; n < items.Length; n++)
+                {
+                    Object item = Convert.ChangeType(items[n], field.FieldType.GetElementType());
+                    if (array.Rank == 2)
+                    {
+                        array.SetValue(item, n / columns, n % columns);
+                    }
+                    else
+                    {
+                        array.SetValue(item, n);
+                    }
+                }
+            }
+            return record;
         }
     }
 }
